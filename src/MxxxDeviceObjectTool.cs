@@ -6,7 +6,7 @@ using _3S.CoDeSys.Core.Objects;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.LanguageModel;
-using _3S.CoDeSys.Core.Compile;
+using _3S.CoDeSys.Core.Components;
 
 using Windows=System.Windows.Forms;
 using Drawing=System.Drawing;
@@ -135,6 +135,22 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines
                 return stName + "_";
             else
                 return stName;
+        }
+
+        #endregion
+
+        #region Internal properties
+
+        /// <summary>
+        /// The host's object manager, looked up as the host registered it
+        /// </summary>
+        internal static IObjectManager ObjectMgr
+        {
+            get
+            {
+                return (IObjectManager)ComponentManager.Singleton.InstanceFactory.GetSystemInstance(
+                    typeof(IObjectManager).FullName);
+            }
         }
 
         #endregion

@@ -2,13 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using _3S.CoDeSys.Core.Objects;
-using _3S.CoDeSys.Core.BatchArguments;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core;
 using _3S.CoDeSys.DeviceObject;
 using _3S.CoDeSys.Core.SystemInstances;
-using _3S.CoDeSys.Core.Compile;
-using _3S.CoDeSys.Core.DrawingObjects;
 
 
 namespace Zallanex.Automation.OEM.MxxxSerialLines

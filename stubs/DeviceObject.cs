@@ -1,0 +1,141 @@
+// Stand-in for the host IDE's SDK: device objects and the host's device object factory.
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using _3S.CoDeSys.Core.Objects;
+
+namespace _3S.CoDeSys.DeviceObject
+{
+    public interface IDeviceObject : IObject
+    {
+        IConnector[] Connectors { get; }
+        IDeviceInfo DeviceInfo { get; }
+        IMetaObject MetaObject { get; }
+    }
+
+    public interface IDeviceInfo
+    {
+        string Name { get; }
+    }
+
+    public interface IDeviceInfo2 : IDeviceInfo
+    {
+        string DefaultInstanceName { get; }
+    }
+
+    public enum ConnectorRole { Parent, Child }
+
+    public interface IConnector
+    {
+        bool IsExplicit { get; }
+        ConnectorRole ConnectorRole { get; }
+        ICustomItem[] CustomItems { get; }
+    }
+
+    public interface IExplicitConnector : IConnector, IObject
+    {
+    }
+
+    public interface ICustomItem
+    {
+        string Name { get; }
+        string Data { get; }
+    }
+
+    internal class DeviceObject : IDeviceObject
+    {
+        public IConnector[] Connectors { get; set; } = new IConnector[0];
+        public IDeviceInfo DeviceInfo { get; set; } = new DeviceInfo();
+        public IMetaObject MetaObject { get; set; }
+    }
+
+    internal class DeviceInfo : IDeviceInfo2
+    {
+        public string Name { get; set; } = string.Empty;
+        public string DefaultInstanceName { get; set; }
+    }
+
+    internal class Connector : IConnector
+    {
+        public string Name { get; set; }
+        public bool IsExplicit { get; set; }
+        public ConnectorRole ConnectorRole { get; set; }
+        public ICustomItem[] CustomItems { get; set; }
+    }
+
+    internal class ExplicitConnector : Connector, IExplicitConnector
+    {
+    }
+
+    internal class CustomItem : ICustomItem
+    {
+        public string Name { get; set; }
+        public string Data { get; set; }
+    }
+
+    /// <summary>
+    /// The host's device object factory. It reads device descriptions from an XML file: Device
+    /// elements (type, id, version, name, optional defaultInstanceName) holding Connector elements
+    /// (role, explicit, name) that hold Item elements (name; the inner XML is the item's data).
+    /// </summary>
+    public class DeviceObjectFactory : IObjectFactory
+    {
+        XmlDocument m_descriptions = new XmlDocument();
+
+        public DeviceObjectFactory(string stDescriptionFile)
+        {
+            m_descriptions.Load(stDescriptionFile);
+        }
+
+        /// <summary>
+        /// Builds a new device from the description of that type, id and version.
+        /// </summary>
+        public IObject Create(string[] stBatchArguments)
+        {
+            XmlElement device = m_descriptions.DocumentElement.ChildNodes.OfType<XmlElement>().FirstOrDefault(element =>
+                element.GetAttribute("type") == stBatchArguments[0] && element.GetAttribute("id") == stBatchArguments[1] &&
+                element.GetAttribute("version") == stBatchArguments[2])
+                ?? throw new ArgumentException("No device description for " + string.Join(" ", stBatchArguments));
+            return new DeviceObject
+            {
+                DeviceInfo = new DeviceInfo
+                {
+                    Name = device.GetAttribute("name"),
+                    DefaultInstanceName = device.GetAttributeNode("defaultInstanceName")?.Value
+                },
+                Connectors = device.SelectNodes("Connector").Cast<XmlElement>().Select(CreateConnector).ToArray()
+            };
+        }
+
+        static IConnector CreateConnector(XmlElement element)
+        {
+            bool bExplicit = element.GetAttribute("explicit") == "true";
+            Connector connector = bExplicit ? new ExplicitConnector() : new Connector();
+            connector.Name = element.GetAttribute("name");
+            connector.IsExplicit = bExplicit;
+            connector.ConnectorRole = (ConnectorRole)Enum.Parse(typeof(ConnectorRole), element.GetAttribute("role"));
+            connector.CustomItems = element.SelectNodes("Item").Cast<XmlElement>()
+                .Select(item => new CustomItem { Name = item.GetAttribute("name"), Data = item.InnerXml }).ToArray();
+            return connector;
+        }
+
+        public IObject Create() => new DeviceObject();
+        public bool AcceptsParentObject(IObject parentObject) => true;
+        public string Description => "Device";
+        public Type[] EmbeddedObjectTypes => new Type[0];
+        public Icon LargeIcon => null;
+        public string Name => "Device";
+        public Guid Namespace => Guid.Empty;
+        public string ObjectBaseName => "Device";
+        public Control ObjectNameControl => null;
+        public Type ObjectType => typeof(DeviceObject);
+        public Icon SmallIcon => null;
+        public Control WizardPage => null;
+
+        public void ObjectCreated(int nProjectHandle, Guid guidObject)
+        {
+        }
+    }
+}
