@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.Objects;
 
 namespace _3S.CoDeSys.DeviceObject
@@ -134,8 +135,27 @@ namespace _3S.CoDeSys.DeviceObject
         public Icon SmallIcon => null;
         public Control WizardPage => null;
 
+        /// <summary>
+        /// Adds the device's explicit connectors under it, named by the connector's name.
+        /// </summary>
         public void ObjectCreated(int nProjectHandle, Guid guidObject)
         {
+            IDeviceObject device = (IDeviceObject)ObjectMgr.GetObjectToRead(nProjectHandle, guidObject).Object;
+            foreach (ExplicitConnector connector in device.Connectors.OfType<ExplicitConnector>())
+                ObjectMgr.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), connector, connector.Name, -1);
         }
+
+        /// <summary>
+        /// What the host does when a user adds a device: create it, add it, then call ObjectCreated.
+        /// </summary>
+        public Guid AddDevice(int nProjectHandle, Guid parentGuid, string stName, string[] identification)
+        {
+            Guid objectGuid = ObjectMgr.AddObject(nProjectHandle, parentGuid, Guid.NewGuid(), Create(identification), stName, -1);
+            ObjectCreated(nProjectHandle, objectGuid);
+            return objectGuid;
+        }
+
+        static IObjectManager ObjectMgr =>
+            (IObjectManager)ComponentManager.Singleton.InstanceFactory.GetSystemInstance(typeof(IObjectManager).FullName);
     }
 }

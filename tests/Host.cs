@@ -18,7 +18,8 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines.Tests
         const string Item = "<Item name='se:DefaultSerialManager'><se:DefaultSerialManager xmlns:se='urn:se' deviceType='1' deviceId='{0}' version='1'/></Item>";
 
         static readonly string s_descriptions = "<Devices>" +
-            "<Device type='1' id='Mgr' version='1' name='Serial Manager' defaultInstanceName='485 Port (A)'/>" +
+            "<Device type='1' id='Mgr' version='1' name='Serial Manager' defaultInstanceName='485 Port (A)'>" +
+            "<Connector role='Parent' name='Com'>" + string.Format(Item, "Mgr") + "</Connector></Device>" +
             "<Device type='1' id='Plain' version='1' name='Plain Device'/>" +
             "<Device type='1' id='Plc' version='1' name='Plc'><Connector role='Child' name='Out'/>" +
             "<Connector role='Parent' name='Com'>" + string.Format(Item, "Mgr") + "</Connector></Device>" +
