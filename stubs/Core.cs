@@ -5,9 +5,6 @@ using System.Text.RegularExpressions;
 
 namespace _3S.CoDeSys.Core.Components
 {
-    /// <summary>
-    /// The GUID under which the host knows a component.
-    /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
     public class TypeGuidAttribute : Attribute
     {
@@ -30,9 +27,7 @@ namespace _3S.CoDeSys.Core.Components
     {
         Dictionary<string, object> m_systemInstances = new Dictionary<string, object>();
 
-        /// <summary>
-        /// Registers, on the host's side, the instance given out under stTypeName.
-        /// </summary>
+        /// <summary>Called by the host.</summary>
         public void RegisterSystemInstance(string stTypeName, object instance) => m_systemInstances[stTypeName] = instance;
 
         public object GetSystemInstance(string stTypeName) => m_systemInstances[stTypeName];

@@ -32,7 +32,6 @@ namespace _3S.CoDeSys.Core.Objects
     {
         event ObjectEventHandler ObjectAdded;
         IObjectFactoryManager ObjectFactoryManager { get; }
-        /// <summary>Every object of that name.</summary>
         Guid[] GetAllObjects(int nProjectHandle, string stName);
         IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid);
         IMetaObject GetObjectToRead(int nProjectHandle, Guid objectGuid);
@@ -76,7 +75,6 @@ namespace _3S.CoDeSys.Core.Objects
 
     public interface ISVInterceptionProvider
     {
-        /// <summary>Raised with every object of a paste before they are added.</summary>
         event SVNodesPastingInterceptionHandler SVNodesPastingInterception;
     }
 
@@ -96,7 +94,6 @@ namespace _3S.CoDeSys.Core.Objects
         string Name { get; }
         Guid Namespace { get; }
         string ObjectBaseName { get; }
-        /// <summary>Called once the created object is in the project.</summary>
         void ObjectCreated(int nProjectHandle, Guid guidObject);
         Control ObjectNameControl { get; }
         Type ObjectType { get; }

@@ -20,7 +20,6 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines.Tests
         static readonly string s_descriptions = "<Devices>" +
             "<Device type='1' id='Mgr' version='1' name='Serial Manager' defaultInstanceName='485 Port (A)'>" +
             "<Connector role='Parent' name='Com'>" + string.Format(Item, "Mgr") + "</Connector></Device>" +
-            "<Device type='1' id='Plain' version='1' name='Plain Device'/>" +
             "<Device type='1' id='Plc' version='1' name='Plc'><Connector role='Child' name='Out'/>" +
             "<Connector role='Parent' name='Com'>" + string.Format(Item, "Mgr") + "</Connector></Device>" +
             "<Device type='1' id='Gateway' version='1' name='Gateway'>" +

@@ -29,14 +29,14 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines.Tests
         public void InstanceNameBaseIsTheDefaultInstanceNameElseTheDeviceName()
         {
             Assert.Equal("_485_Port_A_", MxxxDeviceObjectTool.CreateInstanceNameBase(Host.Create("Mgr").DeviceInfo));
-            Assert.Equal("Plain_Device", MxxxDeviceObjectTool.CreateInstanceNameBase(Host.Create("Plain").DeviceInfo));
+            Assert.Equal("Gateway", MxxxDeviceObjectTool.CreateInstanceNameBase(Host.Create("Gateway").DeviceInfo));
         }
 
         [Fact]
         public void UniqueIdentifierSkipsDeviceNamesOnly()
         {
-            Host.Project.AddObject(0, Guid.Empty, Guid.NewGuid(), Host.Create("Plain"), "X", -1);
-            Host.Project.AddObject(0, Guid.Empty, Guid.NewGuid(), Host.Create("Plain"), "X1", -1);
+            Host.Project.AddObject(0, Guid.Empty, Guid.NewGuid(), Host.Create("Gateway"), "X", -1);
+            Host.Project.AddObject(0, Guid.Empty, Guid.NewGuid(), Host.Create("Gateway"), "X1", -1);
             Host.Project.AddObject(0, Guid.Empty, Guid.NewGuid(), new Folder(), "Y", -1);
 
             Assert.Equal("X2", MxxxDeviceObjectTool.CreateUniqueIdentifier(0, "X"));
