@@ -61,7 +61,7 @@ namespace _3S.CoDeSys.DeviceObject
     internal class Connector : IConnector
     {
         public string Name { get; set; }
-        public bool IsExplicit { get; set; }
+        public bool IsExplicit => this is ExplicitConnector;
         public ConnectorRole ConnectorRole { get; set; }
         public ICustomItem[] CustomItems { get; set; }
     }
@@ -112,10 +112,8 @@ namespace _3S.CoDeSys.DeviceObject
 
         static IConnector CreateConnector(XmlElement element)
         {
-            bool bExplicit = element.GetAttribute("explicit") == "true";
-            Connector connector = bExplicit ? new ExplicitConnector() : new Connector();
+            Connector connector = element.GetAttribute("explicit") == "true" ? new ExplicitConnector() : new Connector();
             connector.Name = element.GetAttribute("name");
-            connector.IsExplicit = bExplicit;
             connector.ConnectorRole = (ConnectorRole)Enum.Parse(typeof(ConnectorRole), element.GetAttribute("role"));
             connector.CustomItems = element.SelectNodes("Item").Cast<XmlElement>()
                 .Select(item => new CustomItem { Name = item.GetAttribute("name"), Data = item.InnerXml }).ToArray();
