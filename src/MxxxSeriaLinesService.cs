@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Zallanex.Automation.OEM.ServicesInterface;
 
+using _3S.CoDeSys.Core;
 using _3S.CoDeSys.Core.Components;
 using _3S.CoDeSys.Core.SystemInstances;
 using _3S.CoDeSys.Core.Objects;
@@ -171,7 +172,7 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines
         }
 
         /// <summary>
-        /// Any exception is swallowed. The object is then left without a manager and only the
+        /// Any exception is reported. The object is then left without a manager and only the
         /// in-progress flag is reset.
         /// </summary>
         private void AddRequiredObject(int projectHdle, Guid parentObjGuid, string[] defaultManagerId)
@@ -193,8 +194,9 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines
                 // Notifies the device factory only after the object has been added.
                 factory.ObjectCreated(projectHdle, objGuid);
             }
-            catch
+            catch (Exception e)
             {
+                Engine.MessageService.Error(e.ToString());
                 _addInProgress = false;
             }
         }
