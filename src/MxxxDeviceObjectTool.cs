@@ -29,8 +29,8 @@ namespace Zallanex.Automation.OEM.MxxxSerialLines
             int nSuffix = 1;
             string stTestName = stBaseName;
 
-            // Loops until a free name is found. An empty base never passes the check, so it would
-            // loop forever.
+            // Loops until a free name is found. An empty base never passes the check itself, so
+            // "1" is tried next.
             while (!CheckUniqueIdentifier(nProjectHandle, stTestName))
             {
                 stTestName = stBaseName + nSuffix.ToString();
